@@ -1,6 +1,7 @@
 using MilaLia.Core.Auth;
 using MilaLia.Core.Shared;
 using RestSharp;
+using ServiceStack;
 using ServiceStack.Text;
 using System;
 using System.Linq;
@@ -29,7 +30,7 @@ namespace MilaLia.Core.Ext
 
                 obj.url = url;
                 obj.nomeescola = nomeEscola;
-                RestClient client = new RestClient("https://support.example/");
+                RestClient client = new RestClient(Environment.GetEnvironmentVariable("SUPPORT_URL") ?? "https://support.example/");
                 RestRequest request = new RestRequest("api/ValidateCode/", Method.POST);
                 request.AddJsonBody(obj);
                 IRestResponse response = client.Execute(request);

@@ -1,0 +1,6 @@
+namespace MilaLia.Core.Shared
+{
+    public enum AppItem
+    {
+    }
+}
