@@ -22,7 +22,7 @@ namespace MilaLia.Core.Ext
                 // Only the first two colon-separated parts are read; a login with no colon throws
                 // on l[1] and ends as invalid.
                 string[] l = login.Split(':');
-                string signatureFromServerAsString = l[1];
+                string publicKey = l[1];
                 string token = l[0];
                 Signature obj = new Signature();
                 obj.token = token;
@@ -38,7 +38,7 @@ namespace MilaLia.Core.Ext
                 byte[] signatureFromServer = Convert.FromBase64String(si.signature);
                 // The token is hashed as UTF-16 bytes, so the sender must sign the same encoding;
                 // the token's second part is handed over as the third argument.
-                if (HashAndSign.VerifySignedHash(new System.Text.UnicodeEncoding().GetBytes(token), signatureFromServer, signatureFromServerAsString))
+                if (HashAndSign.VerifySignedHash(new System.Text.UnicodeEncoding().GetBytes(token), signatureFromServer, publicKey))
                 {
                     return new ValidationStatus() { Valid = true, UserName = si.user, UserInovar = true };
                 }
