@@ -20,10 +20,10 @@ namespace MilaLia.Core.Ext
             try
             {
                 // Only the first two colon-separated parts are read; a login with no colon throws
-                // on l[1] and ends as invalid.
-                string[] l = login.Split(':');
-                string publicKey = l[1];
-                string token = l[0];
+                // on parts[1] and ends as invalid.
+                string[] parts = login.Split(':');
+                string publicKey = parts[1];
+                string token = parts[0];
                 Signature obj = new Signature();
                 obj.token = token;
                 obj.app = (int)app;
